@@ -1,0 +1,120 @@
+using UnityEngine;
+using System;
+using UnityEngine.UI;
+
+namespace AssemblyCSharp
+{
+	public class EmojiShopManager : MonoBehaviour
+	{
+
+
+		public GameObject ButtonPanel;
+		public GameObject ButtonPrefab;
+		public ShopManager Shop;
+
+		public int verticalPosStart = 10;
+		public int verticalPosOffset = 190;
+
+		void Awake ()
+		{
+	
+		}
+
+		// Update is called once per frame
+		void Update ()
+		{
+			if (Input.GetKeyDown (KeyCode.Escape)) {
+				Shop.goBackToShop ();
+			}
+		}
+
+
+		void OnEnable ()
+		{
+			refresh ();
+		}
+
+		void OnDisable ()
+		{
+			foreach (Transform child in ButtonPanel.transform) {
+				Destroy (child.gameObject, 0);
+			}
+		}
+
+		public void refresh ()
+		{		
+			Shop.refreshCoins ();
+			
+			String currentEmoji = Inventory.Instance.GetActiveEmoji ();
+			
+			string[] buttons = getButtons ();
+			int buttonCount = buttons.Length;
+			
+			float panelHeight = buttonCount * verticalPosOffset;
+			
+			RectTransform panelTransform = ButtonPanel.GetComponent<RectTransform> ();
+			panelTransform.sizeDelta = new Vector2 (0, panelHeight);
+			
+			RectTransform panelPosition = panelTransform;
+			panelTransform.position = new Vector3 (0, -1 * panelHeight, panelTransform.position.z);
+			
+			int temp = 0;
+			foreach (string button in buttons) {
+				GameObject newPopupButton = Instantiate (ButtonPrefab, new Vector3 (ButtonPrefab.transform.position.x, ButtonPrefab.transform.position.y, ButtonPrefab.transform.position.z), Quaternion.identity) as GameObject;
+
+				newPopupButton.name = "" + button;
+
+				newPopupButton.transform.SetParent (ButtonPanel.transform, false);
+				newPopupButton.transform.localPosition = new Vector3 (0, panelHeight + verticalPosStart - verticalPosOffset * temp, 0);
+				
+				GameObject activeBadge = newPopupButton.transform.FindChild ("CurrentlyActive").gameObject;
+				
+				activeBadge.SetActive (false);
+				
+				Text buttonText = newPopupButton.GetComponentsInChildren<Text> () [0];
+				buttonText.text = button;
+				
+				Button buttonLink = newPopupButton.GetComponent<Button> ();
+				string localButtonName = button;
+				buttonLink.onClick.AddListener (() => {
+					Shop.openSpecificEmoji (localButtonName);
+				});
+				
+				if (currentEmoji.ToLower () == button.ToLower ()) {
+					activeBadge.SetActive (true);
+				}
+
+				if (!Inventory.Instance.HasSeenPack (button)) {
+					GameObject newPackAlert = newPopupButton.transform.FindChild ("NewBadge").gameObject;
+					newPackAlert.SetActive (true);
+				}
+				
+				if (Inventory.Instance.isPromoItem (button)) {
+					newPopupButton.GetComponent<Image> ().color = new Color32 (46, 167, 231, 255);
+					buttonText.color = new Color (1f, 1f, 1f, 1f);
+					newPopupButton.transform.FindChild ("itemArrow").gameObject.GetComponent<Image> ().sprite = Resources.Load <Sprite> ("UI/promoButton");
+				}
+
+				temp++;
+			}
+			panelTransform.sizeDelta = new Vector2 (0, temp * verticalPosOffset);
+			panelTransform.position = new Vector3 (0, -1 *( temp * verticalPosOffset) , panelTransform.position.z);
+		}
+		
+		public static string[] getButtons ()
+		{
+			string[] buttons = new string[Inventory.Instance.EmojiPackInfo.Keys.Count];
+			Inventory.Instance.EmojiPackInfo.Keys.CopyTo (buttons, 0);
+			
+			for (int i = 0; i < buttons.Length; i++) {
+				if (buttons [i].Equals ("blast", System.StringComparison.InvariantCultureIgnoreCase)) {
+					buttons [i] = "Fairway Solitare";
+				}
+				
+			}
+
+			return buttons;
+		}
+		
+	}
+}
