@@ -109,7 +109,7 @@ public class GameOverPanel : MonoBehaviour
 		}
 	}
 
-	void onEnable ()
+	void OnEnable ()
 	{
 		refresh ();
 	}

@@ -172,3 +172,5 @@ public class InputManager : MonoBehaviour
 	
 	
 }
+
+public enum Swipes { None, Up, Down, Left, Right, TopLeft, TopRight, BottomLeft, BottomRight };
