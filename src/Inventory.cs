@@ -242,11 +242,11 @@ public class Inventory : MonoBehaviour {
 	}
 
 	public bool HasSeenPack(string pack){
-		return (pack == "Default" || PacksSeen.Contains(pack));
+		return (pack == "Default" || PacksSeen.Contains(pack == "Fairway Solitare" ? "blast" : pack));
 	}
 
 	public bool HasSeenBackground(string background){
-		return (background == "Default" || BackgroundsSeen.Contains(background));
+		return (background == "Default" || BackgroundsSeen.Contains(background == "Fairway Solitare" ? "blast" : background));
 	}
 
 	public void MarkPackSeen(string pack){
