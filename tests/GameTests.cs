@@ -50,8 +50,11 @@ public class GameTests
 		Assert.Contains ("GameOver/Score: 4", dump);
 		Assert.Contains ("GameOver/CoinsCollected/Count: 10", dump);
 		Assert.Contains ("GameOver/Coins: 10", dump);
+		Play.Do ("click Play again");
+		Play.SetBoard (8, 8);
 		Play.Do ("left");
-		Assert.Contains ("GameOver/Score: 4", Engine.Dump ());
+		Play.SetBoard (Play.DeadBoard);
+		Assert.Contains ("GameOver/Score: 16", Play.Do ("left", "wait 3"));
 	}
 
 	[Fact]
