@@ -67,8 +67,7 @@ public class AccountTests
 	{
 		Play.Start ();
 		Play.Do ("click Play");
-		Play.SetBoard (Play.DeadBoard);
-		Play.Do ("left");
+		Play.EndGame ();
 		string dump = Play.Do ("click Settings");
 		Assert.Contains ("Settings/Title", dump);
 		Assert.DoesNotContain ("GameOver/", dump);

@@ -26,8 +26,7 @@ public class GameTests
 		Play.Do ("click Play");
 		Play.SetBoard (4, 4);
 		Play.Do ("right");
-		Play.SetBoard (Play.DeadBoard);
-		Play.Do ("up");
+		Play.EndGame ();
 		string dump = Play.Do ("click Play again");
 		Assert.Contains ("Main/Score: 0", dump);
 		Assert.Contains ("Main/HighScore: 8", dump);
@@ -42,8 +41,7 @@ public class GameTests
 		Play.SetBoard (128, 128, 2, 2);
 		Play.Do ("left");
 		Assert.Equal (10, Inventory.Instance.Coins);
-		Play.SetBoard (Play.DeadBoard);
-		string dump = Play.Do ("down");
+		string dump = Play.EndGame ();
 		Assert.Contains ("GameOver/Title: Game over", dump);
 		Assert.DoesNotContain ("Main/", dump);
 		dump = Play.Do ("wait 3");
@@ -53,8 +51,8 @@ public class GameTests
 		Play.Do ("click Play again");
 		Play.SetBoard (8, 8);
 		Play.Do ("left");
-		Play.SetBoard (Play.DeadBoard);
-		Assert.Contains ("GameOver/Score: 16", Play.Do ("left", "wait 3"));
+		Play.EndGame ();
+		Assert.Contains ("GameOver/Score: 16", Play.Do ("wait 3"));
 	}
 
 	[Fact]

@@ -10,7 +10,6 @@ using Xunit;
 public static class Play
 {
 	public const string Done = "{\"completedTutorial\":1}";
-	public static readonly int[] DeadBoard = { 2, 4, 2, 4, 4, 2, 4, 2, 2, 4, 2, 4, 4, 2, 4, 2 };
 
 	/// <summary>Starts the program on a fresh data folder whose PlayerPrefs are the given JSON.</summary>
 	public static string Start (string prefs = Done)
@@ -61,6 +60,13 @@ public static class Play
 	{
 		for (int i = 0; i < 16; i++)
 			Game.SetTileAtIndex (i < numbers.Length ? numbers [i] : 0, i / 4, i % 4);
+	}
+
+	/// <summary>Fills the board so that no move is left, and slides: the game ends.</summary>
+	public static string EndGame ()
+	{
+		SetBoard (2, 4, 2, 4, 4, 2, 4, 2, 2, 4, 2, 4, 4, 2, 4, 2);
+		return Do ("left");
 	}
 
 	public static string Board (string dump)

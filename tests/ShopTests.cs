@@ -112,8 +112,8 @@ public class PackTests
 			Play.Do ("click " + pack, "back");
 		Assert.DoesNotContain ("NewBadge", Play.Do ("back", "click Close"));
 		Assert.DoesNotContain ("NewBadge", Play.Do ("click Play", "back"));
-		Play.SetBoard (Play.DeadBoard);
-		Assert.DoesNotContain ("NewBadge", Play.Do ("click Resume", "left"));
+		Play.Do ("click Resume");
+		Assert.DoesNotContain ("NewBadge", Play.EndGame ());
 	}
 
 	[Fact]
@@ -125,8 +125,7 @@ public class PackTests
 		Assert.DoesNotContain ("Emoji/CurrentlyActive", dump);
 		Assert.Contains ("Application.OpenURL: https://306707.measurementapi.com/serve?action=click&publisher_id=306707&site_id=120243", Play.Log ("click Upsell"));
 		Play.Do ("back", "back", "click Close", "click Play");
-		Play.SetBoard (Play.DeadBoard);
-		Assert.Contains ("GameOver/Upsell/Text: Get Cascade now!", Play.Do ("left"));
+		Assert.Contains ("GameOver/Upsell/Text: Get Cascade now!", Play.EndGame ());
 		Assert.Contains ("Application.OpenURL: https://306707.measurementapi.com/serve?action=click&publisher_id=306707&site_id=120243", Play.Log ("click Upsell"));
 	}
 }
