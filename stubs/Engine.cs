@@ -60,7 +60,6 @@ namespace UnityEngine
 		public static T Prefab<T> (T original) where T : Object
 		{
 			GameObject go = original as GameObject ?? ((Component)(object)original).gameObject;
-			go.asset = true;
 			roots.Remove (go);
 			return original;
 		}

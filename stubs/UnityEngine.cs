@@ -46,7 +46,6 @@ namespace UnityEngine
 	{
 		[NonSerialized] internal List<Component> components = new List<Component> ();
 		[NonSerialized] internal bool active = true;
-		[NonSerialized] internal bool asset;
 		public string tag = "Untagged";
 
 		public GameObject (string name)
@@ -69,7 +68,7 @@ namespace UnityEngine
 		}
 
 		public bool activeInHierarchy {
-			get { return active && (transform.parent == null ? !asset && Engine.roots.Contains (this) : transform.parent.gameObject.activeInHierarchy); }
+			get { return active && (transform.parent == null ? Engine.roots.Contains (this) : transform.parent.gameObject.activeInHierarchy); }
 		}
 
 		public void SetActive (bool value)
