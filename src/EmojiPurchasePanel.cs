@@ -211,8 +211,8 @@ public class EmojiPurchasePanel : MonoBehaviour {
 			activateButton.SetActive (false);
 			if(!DisplayUpsellButton()) {
 				currentlyActive.SetActive (true);
+				activeField.SetActive (true);
 			}
-			activeField.SetActive (true);
 		}
 
 	}
