@@ -78,11 +78,17 @@ public static class Host
 		return false;
 	}
 
-	public static void Main ()
+	/// <summary>Builds the scene and runs its first frames; answers the screen dump.</summary>
+	public static string Start ()
 	{
 		Scene.Build ();
 		Engine.Run (CommandTime);
-		Console.WriteLine (Engine.Dump ());
+		return Engine.Dump ();
+	}
+
+	public static void Main ()
+	{
+		Console.WriteLine (Start ());
 		string line;
 		while (!Engine.Quit && (line = Console.ReadLine ()) != null) {
 			if (line.Trim ().Length == 0)

@@ -173,8 +173,10 @@ public class GameManager : MonoBehaviour
 				continue;
 			for (int side = 0; side < 4; side++) {
 				Tile near = TileAt (i / Size + rowSteps [side], i % Size + colSteps [side]);
-				if (near != null && near.Number == 0)
-					return SetTileAtIndex (value, i / Size + rowSteps [side], i % Size + colSteps [side]);
+				if (near != null && near.Number == 0) {
+					SetNumber (near, value);
+					return near;
+				}
 			}
 		}
 		return null;

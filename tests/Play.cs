@@ -25,9 +25,7 @@ public static class Play
 	/// <summary>Starts the program again on the same data folder.</summary>
 	public static string Restart ()
 	{
-		Scene.Build ();
-		Engine.Run (Host.CommandTime);
-		return Engine.Dump ();
+		return Host.Start ();
 	}
 
 	public static string Do (params string[] commands)
