@@ -68,10 +68,10 @@ public class EmojiPurchasePanel : MonoBehaviour {
 		purchased = true;
 
 		//sets the sprite image
-		string monsterDetailSpriteLoc = "" + emoji + "/shopDetail" + emoji;
+		string emojiDetailSpriteLoc = "" + emoji + "/shopDetail" + emoji;
 		// For emoji "Cats" this loads "Cats/shopDetailCats". A missing resource gives null, which
 		// clears the sprite.
-		emojiItemSprite.sprite = Resources.Load<Sprite>(monsterDetailSpriteLoc);
+		emojiItemSprite.sprite = Resources.Load<Sprite>(emojiDetailSpriteLoc);
 		// Keeps the existing price text when the store reports "error" for the product.
 		Text moreCoins = moreCoinsButton.gameObject.transform.FindChild("CoinsSome").FindChild("CoinPrice").GetComponent<Text>();
 	
@@ -175,11 +175,11 @@ public class EmojiPurchasePanel : MonoBehaviour {
 
 			nameOfSponsorLabel.text = customCTAText;
 
-			Button button6 = upsellButton.GetComponent<Button>();
+			Button link = upsellButton.GetComponent<Button>();
 			// Clearing first keeps repeated refreshes from stacking handlers that would each open
 			// the link.
-			button6.onClick.RemoveAllListeners();
-			button6.onClick.AddListener(() => {
+			link.onClick.RemoveAllListeners();
+			link.onClick.AddListener(() => {
 				Debug.Log("GameOverPanel::opening content link!! " + linkLocation);
 				Application.OpenURL(linkLocation);
 			});

@@ -39,10 +39,10 @@ public class FacebookManager : MonoBehaviour
 
 	void FBLoggedIn (bool first = false)
 	{
-		AccessToken tmp = AccessToken.CurrentAccessToken;
-		Debug.Log ("FacebookManager::Facebook id is " + tmp.UserId);
-		FBUserID = tmp.UserId;
-		foreach (var perm in tmp.Permissions) {
+		AccessToken token = AccessToken.CurrentAccessToken;
+		Debug.Log ("FacebookManager::Facebook id is " + token.UserId);
+		FBUserID = token.UserId;
+		foreach (var perm in token.Permissions) {
 			Debug.Log (perm);
 		}
 	

@@ -294,14 +294,14 @@ public class Inventory : MonoBehaviour {
 		EmojiPackInfo.Add (name,allInfo);
 
 		//cost, urls,  and custom criteria are for sponsored items
-		string lName = "blast";
-		Dictionary<string,string> allInfo1 = new Dictionary<string, string> ();
-		allInfo1.Add ("name",lName);
-		allInfo1.Add("cost","100");
-		allInfo1.Add ("customCTA", "Get Fairway Solitaire now!");
-		allInfo1.Add ("sponsored", "true"); 
-		allInfo1.Add ("iosURL", "https://306707.measurementapi.com/serve?action=click&publisher_id=306707&site_id=60928&sub_campaign=EMOJI_MATCH");
-		EmojiPackInfo.Add (lName,allInfo1);
+		string blastName = "blast";
+		Dictionary<string,string> blastInfo = new Dictionary<string, string> ();
+		blastInfo.Add ("name",blastName);
+		blastInfo.Add("cost","100");
+		blastInfo.Add ("customCTA", "Get Fairway Solitaire now!");
+		blastInfo.Add ("sponsored", "true"); 
+		blastInfo.Add ("iosURL", "https://306707.measurementapi.com/serve?action=click&publisher_id=306707&site_id=60928&sub_campaign=EMOJI_MATCH");
+		EmojiPackInfo.Add (blastName,blastInfo);
 		
 		string[] allPacks = {"Default","Cats","Dogs","Fish","Aliens"};
 		foreach(string pack in allPacks){
@@ -341,9 +341,9 @@ public class Inventory : MonoBehaviour {
 			return;
 		}
 		foreach(object item in input){
-			Dictionary<string,object> itemO = (Dictionary<string,object>) item;
-			string type = (string) itemO["type"];
-			string name = (string) itemO["pack_name"];
+			Dictionary<string,object> itemInfo = (Dictionary<string,object>) item;
+			string type = (string) itemInfo["type"];
+			string name = (string) itemInfo["pack_name"];
 			if(type.Equals("background",StringComparison.OrdinalIgnoreCase)){
 				InsertBackgroundPack(name);
 			}

@@ -52,10 +52,10 @@ namespace AssemblyCSharp
 			}
 		}
 
-		public void refresh (string emojiType)
+		public void refresh (string backgroundName)
 		{
-			if (emojiType != string.Empty) {
-				background = emojiType;
+			if (backgroundName != string.Empty) {
+				background = backgroundName;
 				coinText.text = string.Empty + Inventory.Instance.Coins.ToString ("n0");
 			}
 

@@ -43,7 +43,7 @@ namespace AssemblyCSharp
 		{		
 			Shop.refreshCoins ();
 
-			String currentEmoji = Inventory.Instance.GetActiveBackground ();
+			String currentBackground = Inventory.Instance.GetActiveBackground ();
 
 			string[] buttons = getButtons ();
 			int buttonCount = buttons.Length;
@@ -56,12 +56,12 @@ namespace AssemblyCSharp
 			RectTransform panelPosition = panelTransform;
 			panelTransform.position = new Vector3 (0, -1 * panelHeight, panelTransform.position.z);
 
-			int temp = 0;
+			int buttonIndex = 0;
 			foreach (string button in buttons) {
 				GameObject newPopupButton = Instantiate (ButtonPrefab, new Vector3 (ButtonPrefab.transform.position.x, ButtonPrefab.transform.position.y, ButtonPrefab.transform.position.z), Quaternion.identity) as GameObject;
 
 				newPopupButton.transform.SetParent (ButtonPanel.transform, false);
-				newPopupButton.transform.localPosition = new Vector3 (0, panelHeight + verticalPosStart - verticalPosOffset * temp, 0);
+				newPopupButton.transform.localPosition = new Vector3 (0, panelHeight + verticalPosStart - verticalPosOffset * buttonIndex, 0);
 
 				GameObject activeBadge = newPopupButton.transform.FindChild ("CurrentlyActive").gameObject;
 
@@ -76,7 +76,7 @@ namespace AssemblyCSharp
 					Shop.openSpecificBackground (localButtonName);
 				});
 
-				if (currentEmoji == "background" && button == "Default" || currentEmoji.ToLower () == ("background" + button).ToLower ()) {
+				if (currentBackground == "background" && button == "Default" || currentBackground.ToLower () == ("background" + button).ToLower ()) {
 					activeBadge.SetActive (true);
 				}
 
@@ -90,7 +90,7 @@ namespace AssemblyCSharp
 					buttonText.color = new Color (1f, 1f, 1f, 1f);
 					newPopupButton.transform.FindChild ("itemArrow").gameObject.GetComponent<Image> ().sprite = Resources.Load <Sprite> ("UI/promoButton");
 				}
-				temp++;
+				buttonIndex++;
 			}
 		}
 

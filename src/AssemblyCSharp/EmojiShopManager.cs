@@ -58,14 +58,14 @@ namespace AssemblyCSharp
 			RectTransform panelPosition = panelTransform;
 			panelTransform.position = new Vector3 (0, -1 * panelHeight, panelTransform.position.z);
 			
-			int temp = 0;
+			int buttonIndex = 0;
 			foreach (string button in buttons) {
 				GameObject newPopupButton = Instantiate (ButtonPrefab, new Vector3 (ButtonPrefab.transform.position.x, ButtonPrefab.transform.position.y, ButtonPrefab.transform.position.z), Quaternion.identity) as GameObject;
 
 				newPopupButton.name = "" + button;
 
 				newPopupButton.transform.SetParent (ButtonPanel.transform, false);
-				newPopupButton.transform.localPosition = new Vector3 (0, panelHeight + verticalPosStart - verticalPosOffset * temp, 0);
+				newPopupButton.transform.localPosition = new Vector3 (0, panelHeight + verticalPosStart - verticalPosOffset * buttonIndex, 0);
 				
 				GameObject activeBadge = newPopupButton.transform.FindChild ("CurrentlyActive").gameObject;
 				
@@ -95,10 +95,10 @@ namespace AssemblyCSharp
 					newPopupButton.transform.FindChild ("itemArrow").gameObject.GetComponent<Image> ().sprite = Resources.Load <Sprite> ("UI/promoButton");
 				}
 
-				temp++;
+				buttonIndex++;
 			}
-			panelTransform.sizeDelta = new Vector2 (0, temp * verticalPosOffset);
-			panelTransform.position = new Vector3 (0, -1 *( temp * verticalPosOffset) , panelTransform.position.z);
+			panelTransform.sizeDelta = new Vector2 (0, buttonIndex * verticalPosOffset);
+			panelTransform.position = new Vector3 (0, -1 *( buttonIndex * verticalPosOffset) , panelTransform.position.z);
 		}
 		
 		public static string[] getButtons ()
