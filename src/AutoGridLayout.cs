@@ -34,32 +34,31 @@ public class AutoGridLayout : GridLayoutGroup
         
         if(m_IsColumn)
         {
-            columnOut = (float)m_Column;
+            columnOut = m_Column;
             if(columnOut <= 0.0f) columnOut = 1.0f;
             // Counts below 1 become 1, so the division never fails. For example, 10 children in 3
             // columns give ceil(10/3) = 4 rows.
-            rowOut = Mathf.CeilToInt((float)transform.childCount / columnOut);
+            rowOut = Mathf.CeilToInt(transform.childCount / columnOut);
         }
         else
         {
-            rowOut = (float)m_Row;
+            rowOut = m_Row;
             if(rowOut <= 0.0f) rowOut = 1.0f;
-            columnOut = Mathf.CeilToInt((float)transform.childCount / rowOut);
+            columnOut = Mathf.CeilToInt(transform.childCount / rowOut);
         }
         
 
         // Height 300 with 3 rows and spacing 10 leaves 280, so cells are about 93.3 high.
-        float height = (float)(rectTransform.rect.height - ((rowOut - 1.0f) * spacing.y) - (padding.top + padding.bottom));
-        float width = (float)(rectTransform.rect.width - ((columnOut - 1.0f) * spacing.x) - (padding.right + padding.left));
+        float height = rectTransform.rect.height - ((rowOut - 1.0f) * spacing.y) - (padding.top + padding.bottom);
+        float width = rectTransform.rect.width - ((columnOut - 1.0f) * spacing.x) - (padding.right + padding.left);
 
         float cellw = width / columnOut;
         float cellh = height / rowOut;
         // Both sides take the smaller value so cells stay square.
         if(cellw > cellh) cellw = cellh;
         if(cellh > cellw) cellh = cellw;
-        Vector2 newCellSize = new Vector2(cellw, cellh);
 
-        cellSize = newCellSize;
+        cellSize = new Vector2(cellw, cellh);
 
     }
 

@@ -141,16 +141,14 @@ public class EmojiPurchasePanel : MonoBehaviour {
 		string customCTAText = "Play this awesome game!";
 				
 		if(Inventory.Instance.EmojiPackInfo.ContainsKey(currentlyActiveEmojiPack)) {
-			var emojiType = currentlyActiveEmojiPack;
-
-			Debug.Log("GameOverPanel::name is recognized " + emojiType);
+			Debug.Log("GameOverPanel::name is recognized " + currentlyActiveEmojiPack);
 		
 			//set the active pack to a variable
 			var activePack = Inventory.Instance.EmojiPackInfo[currentlyActiveEmojiPack];
 		
 			//are they sponsored?
 			if(activePack.ContainsKey("sponsored") && activePack["sponsored"] == "true") {
-				Debug.Log("GameOverPanel::content is sponsored! " + emojiType);
+				Debug.Log("GameOverPanel::content is sponsored! " + currentlyActiveEmojiPack);
 				//if they're sponsored, do they include a custom CTA?
 				if(activePack.ContainsKey("customCTA")) {
 					customCTAText = activePack["customCTA"];

@@ -112,7 +112,7 @@ public class InputManager : MonoBehaviour
 		
 		// Atan2 gives -π..π, so dividing by π maps the angle to -1..1 and each of the eight
 		// directions spans 0.25 (45°). A swipe of (0, 50) gives 0.5, which is Up.
-		float angle = (Mathf.Atan2 (currentSwipe.y, currentSwipe.x)) / (float)Mathf.PI ;
+		float angle = (Mathf.Atan2 (currentSwipe.y, currentSwipe.x)) / Mathf.PI ;
 		
 		Debug.Log(angle);
 		

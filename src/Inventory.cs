@@ -66,9 +66,7 @@ public class Inventory : MonoBehaviour {
 			print("Inventory:: registered id");
 			string jsonData = w.text;
 			Dictionary<string, object> dict = Json.Deserialize(jsonData) as Dictionary<string, object>;
-			object output = dict["newAmount"];
-			long lcoins = (long) output;
-			int coins = Convert.ToInt32(lcoins);
+			int coins = Convert.ToInt32(dict["newAmount"]);
 			
 			Instance.ServerUpdateCoins(coins);
 			
@@ -326,9 +324,9 @@ public class Inventory : MonoBehaviour {
 			return false;
 		}
 		
-		Dictionary<string,string> allInfo = new Dictionary<string, string> ();
+		Dictionary<string,string> allInfo;
 		EmojiPackInfo.TryGetValue(key, out allInfo);
-		string isSponsored = string.Empty;
+		string isSponsored;
 		allInfo.TryGetValue("sponsored",out isSponsored);
 		return (isSponsored == "true");
 		

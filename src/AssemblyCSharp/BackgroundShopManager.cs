@@ -53,12 +53,11 @@ namespace AssemblyCSharp
 			RectTransform panelTransform = ButtonPanel.GetComponent<RectTransform> ();
 			panelTransform.sizeDelta = new Vector2 (0, panelHeight);
 		
-			RectTransform panelPosition = panelTransform;
 			panelTransform.position = new Vector3 (0, -1 * panelHeight, panelTransform.position.z);
 
 			int buttonIndex = 0;
 			foreach (string button in buttons) {
-				GameObject newPopupButton = Instantiate (ButtonPrefab, new Vector3 (ButtonPrefab.transform.position.x, ButtonPrefab.transform.position.y, ButtonPrefab.transform.position.z), Quaternion.identity) as GameObject;
+				GameObject newPopupButton = Instantiate (ButtonPrefab, ButtonPrefab.transform.position, Quaternion.identity) as GameObject;
 
 				newPopupButton.transform.SetParent (ButtonPanel.transform, false);
 				newPopupButton.transform.localPosition = new Vector3 (0, panelHeight + verticalPosStart - verticalPosOffset * buttonIndex, 0);
