@@ -76,7 +76,7 @@ public class EmojiPurchasePanel : MonoBehaviour {
 		Text moreCoins = moreCoinsButton.gameObject.transform.FindChild("CoinsSome").FindChild("CoinPrice").GetComponent<Text>();
 	
 		//Also set the IAP texts
-		moreCoins.text = (StoreController.Instance.ProductInfo["com.norvotia.emojishuffle.smallcoinpack"] != "error") ? StoreController.Instance.ProductInfo["com.norvotia.emojishuffle.smallcoinpack"] : moreCoins.text;
+		moreCoins.text = (StoreController.Instance.ProductInfo[StoreController.SMALL_COIN_PACK] != "error") ? StoreController.Instance.ProductInfo[StoreController.SMALL_COIN_PACK] : moreCoins.text;
 
 		//Get rid of all the options
 		moreCoinsButton.SetActive(false);

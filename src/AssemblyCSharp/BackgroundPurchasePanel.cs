@@ -69,7 +69,7 @@ namespace AssemblyCSharp
 
 			Text moreCoinsText = moreCoinsButton.gameObject.transform.FindChild ("CoinsSome").FindChild ("CoinPrice").GetComponent<Text> ();
 
-			moreCoinsText.text = StoreController.Instance.ProductInfo ["com.norvotia.emojishuffle.smallcoinpack"] != "error" ? StoreController.Instance.ProductInfo ["com.norvotia.emojishuffle.smallcoinpack"] : moreCoinsText.text; 
+			moreCoinsText.text = StoreController.Instance.ProductInfo [StoreController.SMALL_COIN_PACK] != "error" ? StoreController.Instance.ProductInfo [StoreController.SMALL_COIN_PACK] : moreCoinsText.text; 
 			buyButtonCoinText.text = string.Empty + Shop.backgroundPackCost;
 
 			string currentlyActiveBackground = Inventory.Instance.GetActiveBackground ();
